@@ -155,9 +155,7 @@ namespace NorsaLin.MyClass
 
         private void B医疗服务项目目录下载_Click(object sender, EventArgs e)
         {
-            // The filter value here is '医疗服务目', which is not the full title of the menu item. Rows
-            // are shown only when YKA001 equals this exact string.
-            LoadMenu.LoadDockForm(new Frm医保信息下载("医疗服务项目目录下载", "GZ_YBXM", "YKA001='医疗服务目'",
+            LoadMenu.LoadDockForm(new Frm医保信息下载("医疗服务项目目录下载", "GZ_YBXM", "YKA001='医疗服务项目'",
                 _hisClass.I1305), "医疗服务项目目录下载");
         }
 
