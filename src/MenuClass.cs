@@ -211,16 +211,15 @@ namespace NorsaLin.MyClass
             LoadMenu.LoadDockForm(frmYbsfxmdm, "医保收费项目对码");
         }
 
-        /// <summary>
-        /// Both this handler and the one for the service query have empty bodies, so these two menu
-        /// items respond to clicks with no action.
-        /// </summary>
         private void B费用结算对总账_Click(object sender, EventArgs e)
         {
+            LoadMenu.LoadDockForm(new Frm医保交易("费用结算对总账",
+                "stmt_begndate,stmt_enddate,medfee_sumamt,fund_pay_sumamt,fixmedins_setl_cnt", _hisClass.I3201), "费用结算对总账");
         }
 
         private static void B医保服务查询_Click(object sender, EventArgs e)
         {
+            LoadMenu.LoadDockForm(new Frm医保交易("医保服务查询", "infno,input", _hisClass.QueryYbfw), "医保服务查询");
         }
 
         /// <summary>
