@@ -66,7 +66,7 @@ namespace NorsaLin.MyFrm
             LoadMenu.DockPanel = dockPanel;
             var menu = new MenuClass();
             menu.Add(LoadTools.AddMainToolStripDropDownButton(toolStrip, @"医保"), MdiChildren, dockPanel);
-            toolStrip.Items.Add(@"离院结算", null, (sender, e) => MenuClass.InZy());
+            LoadTools.AddMainTool(toolStrip, @"离院结算", (sender, e) => MenuClass.InZy());
             menu.AddMainTools(toolStrip, MdiChildren, dockPanel);
         }
     }
