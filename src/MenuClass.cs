@@ -52,8 +52,7 @@ namespace NorsaLin.MyClass
             item = new ToolStripMenuItem {Text = @"定点医药机构查询"};
             item.Click += B定点医药机构查询_Click;
             tsddb.DropDownItems.Add(item);
-            var tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             //1301
             item = new ToolStripMenuItem {Text = @"西药中成药目录下载"};
             item.Click += B西药中成药目录下载_Click;
@@ -70,16 +69,14 @@ namespace NorsaLin.MyClass
             item = new ToolStripMenuItem {Text = @"医用耗材目录下载"};
             item.Click += B医用耗材目录下载_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             // The Excel import uses the same download form as the catalogues, also on GZ_YBXM with
             // the filter "1=1", so it lists every catalogue type. The only difference is that it
             // hands over _interfaceMethod.MlxzExcel instead of a _hisClass download method.
             item = new ToolStripMenuItem {Text = @"导入三大目录Excel"};
             item.Click += B导入三大目录Excel_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             //1307
             item = new ToolStripMenuItem {Text = @"疾病与诊断目录下载"};
             item.Click += B疾病与诊断目录下载_Click;
@@ -96,24 +93,20 @@ namespace NorsaLin.MyClass
             item = new ToolStripMenuItem {Text = @"日间手术治疗病种目录下载"};
             item.Click += B日间手术治疗病种目录下载_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             //1901
             item = new ToolStripMenuItem {Text = @"医保编码字典下载"};
             item.Click += B医保编码字典下载_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             item = new ToolStripMenuItem {Text = @"医保收费项目对码"};
             item.Click += B医保收费项目对码_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             item = new ToolStripMenuItem {Text = @"费用结算对总账"};
             item.Click += B费用结算对总账_Click;
             tsddb.DropDownItems.Add(item);
-            tts = new ToolStripSeparator();
-            tsddb.DropDownItems.Add(tts);
+            tsddb.DropDownItems.Add(new ToolStripSeparator());
             item = new ToolStripMenuItem {Text = @"医保服务查询"};
             item.Click += B医保服务查询_Click;
             tsddb.DropDownItems.Add(item);
